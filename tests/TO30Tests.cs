@@ -1,5 +1,9 @@
+using System;
+using System.IO;
 using RoR2;
+using RoR2.ExpansionManagement;
 using TO30;
+using TO30.Components;
 using UnityEngine;
 using VAPI;
 using Xunit;
@@ -51,5 +55,35 @@ public class TO30Tests
         Assert.Equal(100u, master.body.GetComponent<DeathRewards>().goldReward);
         var variant = Assert.Single(master.body.GetComponent<CharacterBodyVariantController>().GetCharacterVariantDefs());
         Assert.Contains(variant, CharacterVariantCatalog.FindCharacterVariantProvider(dead.gameObject).filteredVariants);
+    }
+
+    [Fact]
+    public void MOAJWithNoAiMasterForItsBodySummonsNothing()
+    {
+        Game.SpawnAndKill(Game.Monster("Orphan", (BodyIndex)1), TO30Content.CharacterVariants.MOAJ);
+
+        Assert.Empty(Game.summoned);
+    }
+
+    [Fact]
+    public void SpectralJellyfishRollsOnlyMastersOfEnabledExpansionsAndLogsABodyWithNoVariants()
+    {
+        var expansion = new ExpansionDef();
+        var expansionMaster = Game.Monster("Expansion", (BodyIndex)2);
+        expansionMaster.AddComponent<ExpansionRequirementComponent>().requiredExpansion = expansion;
+        MasterCatalog.masterPrefabs.Add(expansionMaster);
+        SpectralJellyfishSpawnRandomLesserEnemyVariantOnDeath.AddWeightedMaster(MasterCatalog.FindMasterIndex("ExpansionMaster"), 1e6f);
+
+        Game.SpawnAndKill(jellyfish, TO30Content.CharacterVariants.SpectralJellyfish);
+        Assert.Equal("JellyfishMaster", Assert.Single(Game.summoned).name);
+
+        var error = new StringWriter();
+        Console.SetError(error);
+        Run.instance.enabledExpansions.Add(expansion);
+        Game.SpawnAndKill(jellyfish, TO30Content.CharacterVariants.SpectralJellyfish);
+        Run.instance.enabledExpansions.Remove(expansion);
+
+        Assert.Empty(Game.summoned);
+        Assert.Contains("has no variant def provider", error.ToString());
     }
 }
