@@ -62,8 +62,6 @@ public class Component : Object
 
     public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-    public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
-
     internal void Send(string message) => GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
 }
 
