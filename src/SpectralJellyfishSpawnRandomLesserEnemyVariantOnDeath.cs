@@ -101,31 +101,34 @@ public sealed class SpectralJellyfishSpawnRandomLesserEnemyVariantOnDeath : Vari
             return;
         }
 
-        var offset = 5f * Random.insideUnitSphere;
-        var spawnPosition = characterBody.corePosition + offset;
-        var masterSummon = new MasterSummon
+        for (var i = 0; i < enemyCount; ++i)
         {
-            useAmbientLevel = false,
-            ignoreTeamMemberLimit = true,
-            teamIndexOverride = characterBody.teamComponent.teamIndex,
-            position = spawnPosition,
-            masterPrefab = _chosenMasterPrefab,
-            preSpawnSetupCallback = PreSpawnSetupCallback,
-            summonerBodyObject = null
-        };
+            var offset = 5f * Random.insideUnitSphere;
+            var spawnPosition = characterBody.corePosition + offset;
+            var masterSummon = new MasterSummon
+            {
+                useAmbientLevel = false,
+                ignoreTeamMemberLimit = true,
+                teamIndexOverride = characterBody.teamComponent.teamIndex,
+                position = spawnPosition,
+                masterPrefab = _chosenMasterPrefab,
+                preSpawnSetupCallback = PreSpawnSetupCallback,
+                summonerBodyObject = null
+            };
 
-        // RangeInt excludes its upper bound, so with 3 filtered variants the index is 0, 1 or 2.
-        var variantDef = _chosenMonsterVariantDefProvider.filteredVariants[VariantSpawnManager.instance.variantSpawnRng.RangeInt(0, _chosenMonsterVariantDefProvider.filteredVariants.Count)];
-        var variantMasterSummon = new VariantMasterSummon(masterSummon);
+            // RangeInt excludes its upper bound, so with 3 filtered variants the index is 0, 1 or 2.
+            var variantDef = _chosenMonsterVariantDefProvider.filteredVariants[VariantSpawnManager.instance.variantSpawnRng.RangeInt(0, _chosenMonsterVariantDefProvider.filteredVariants.Count)];
+            var variantMasterSummon = new VariantMasterSummon(masterSummon);
 
-        variantMasterSummon.deathRewardsCoefficient = 1f;
-        variantMasterSummon.summonerDeathRewards = deathRewards;
-        variantMasterSummon.preassignedVariantDefs = [variantDef];
-        variantMasterSummon.supressArrivalMessage = true;
-        variantMasterSummon.noGoldExpModifications = true;
-        variantMasterSummon.noItemReward = true;
+            variantMasterSummon.deathRewardsCoefficient = 1f;
+            variantMasterSummon.summonerDeathRewards = deathRewards;
+            variantMasterSummon.preassignedVariantDefs = [variantDef];
+            variantMasterSummon.supressArrivalMessage = true;
+            variantMasterSummon.noGoldExpModifications = true;
+            variantMasterSummon.noItemReward = true;
 
-        masterSummon.Perform();
+            masterSummon.Perform();
+        }
     }
 
     void PreSpawnSetupCallback(CharacterMaster master)

@@ -45,7 +45,7 @@ public class TO30Tests
     }
 
     [Fact]
-    public void SpectralJellyfishLeavesOneJellyfishVariantWithItsEliteAndGold()
+    public void SpectralJellyfishLeavesItsEnemyCountOfJellyfishVariantsWithItsEliteAndGold()
     {
         var dead = Game.SpawnAndKill(jellyfish, TO30Content.CharacterVariants.SpectralJellyfish);
 
@@ -55,6 +55,11 @@ public class TO30Tests
         Assert.Equal(100u, master.body.GetComponent<DeathRewards>().goldReward);
         var variant = Assert.Single(master.body.GetComponent<CharacterBodyVariantController>().GetCharacterVariantDefs());
         Assert.Contains(variant, CharacterVariantCatalog.FindCharacterVariantProvider(dead.gameObject).filteredVariants);
+
+        dead.GetComponent<SpectralJellyfishSpawnRandomLesserEnemyVariantOnDeath>().enemyCount = 2;
+        Game.summoned.Clear();
+        dead.GetComponent<HealthComponent>().Suicide();
+        Assert.Equal(2, Game.summoned.Count);
     }
 
     [Fact]
